@@ -103,6 +103,7 @@ namespace HTML5VideoPlayer
             }
 
             proc.StartInfo.Arguments = strCmd;
+            File.Delete(Project.ProjectAppDataFolder() + @"\00000001.jpg");
             proc.Start();
             proc.BeginOutputReadLine();
             proc.BeginErrorReadLine();
@@ -166,9 +167,10 @@ namespace HTML5VideoPlayer
                 {
                     try
                     {
-                        // Image.FromFile keeps the file open until Dispose, so the image is
-                        // disposed only after the crops are made.
-                        Image imageSrc = Image.FromFile(strScreenShotFile);
+                        // The image reads from its stream until Dispose, so the image is
+                        // disposed only after the crops are made. A managed stream maps the
+                        // backslash path under Mono, which Image.FromFile does not.
+                        Image imageSrc = Image.FromStream(File.OpenRead(strScreenShotFile));
                         saveThumbImageForHTML5Video(imageSrc, viInfo);
   
                         // A fixed 160x120 list thumbnail, separate from the project's thumbnail
@@ -288,6 +290,7 @@ namespace HTML5VideoPlayer
             }
 
             proc.StartInfo.Arguments = strCmd;
+            File.Delete(Project.ProjectAppDataFolder() + @"\00000001.jpg");
             proc.Start();
             string strLine = "";
 
@@ -323,7 +326,7 @@ namespace HTML5VideoPlayer
                 {
                     try
                     {
-                        Image imageSrc = Image.FromFile(strScreenShotFile);
+                        Image imageSrc = Image.FromStream(File.OpenRead(strScreenShotFile));
                         saveThumbImageForHTML5Video(imageSrc, viInfo);
                         imageSrc.Dispose();
                     }

@@ -1008,6 +1008,7 @@ namespace MediaPlayer
             this.panelVideo.Size = new System.Drawing.Size(784, 380);
             this.panelVideo.TabIndex = 3;
             this.panelVideo.DoubleClick += new System.EventHandler(this.panelVideo_DoubleClick);
+            this.panelVideo.Resize += new System.EventHandler(this.panelVideo_Resize);
             // 
             // openFileDialog1
             // 
@@ -1375,6 +1376,9 @@ namespace MediaPlayer
             this.Name = "Player";
             this.ShowInTaskbar = false;
             this.Text = "Preview & Edit";
+            this.DragDrop += new System.Windows.Forms.DragEventHandler(this.MainForm_DragDrop);
+            this.DragEnter += new System.Windows.Forms.DragEventHandler(this.MainForm_DragEnter);
+            this.DragOver += new System.Windows.Forms.DragEventHandler(this.MainForm_DragOver);
             this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.Player_FormClosed);
             this.Load += new System.EventHandler(this.MainForm_Load);
             this.SizeChanged += new System.EventHandler(this.Player_SizeChanged);

@@ -54,7 +54,9 @@ namespace LibMPlayerCommon
         public void Play(string filePath)
         {
             KillMPlayer();
-            string filters = "screenshot";
+            // The screenshot filter goes first, with scale after it: Debian's mplayer gives black
+            // shots or hangs when it follows rotate, flip or mirror.
+            string filters = "screenshot,scale";
             double start = 0;
             VideoItem vi = playingVideoItem;
             if (vi != null)

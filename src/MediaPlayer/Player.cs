@@ -612,6 +612,9 @@ namespace MediaPlayer
             frmH -= 4;
 
             VideoItem vi = playingVideoItem;
+            // Mono's auto-scaling resizes the frame inside InitializeComponent, before the item is
+            // set.
+            if (vi == null) return;
             int vidW = vi.videoWidth;
             int vidH = vi.videoHeight;
             // Either rotation (1 or 2) turns the picture by a quarter, so width and height swap. A

@@ -103,9 +103,8 @@ namespace HTML5VideoPlayer
 
         private void Form1_FormClosed(object sender, FormClosedEventArgs e)
         {
-            VideoItem.gCancelCommandFlag = true;
-            if (currentFFMpeg != null)
-                currentFFMpeg.TerminateCommand();
+            if (backgroundWorkerPage.IsBusy)
+                buttonCancel_Click(sender, e);
             if (httpServer != null)
                 httpServer.Stop();
             Properties.Settings.Default.Save();

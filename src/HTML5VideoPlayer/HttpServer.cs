@@ -71,6 +71,8 @@ namespace HTML5VideoPlayer
         public void Start()
         {
             listener = new TcpListener(IPAddress.Loopback, Port);
+            // The port is taken again at once after a restart, past the last answers' TIME_WAIT.
+            listener.Server.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
             listener.Start();
             thread = new Thread(Listen);
             thread.IsBackground = true;

@@ -18,7 +18,6 @@ namespace HTML5VideoPlayer
     {
         private HTML5Object html5Object = new HTML5Object();
         private HttpServer httpServer;
-        private FFMpeg currentFFMpeg;
 
         #region Designer members
         private System.ComponentModel.IContainer components = null;
@@ -286,10 +285,8 @@ namespace HTML5VideoPlayer
 
         private void buttonCancel_Click(object sender, EventArgs e)
         {
+            // The page worker sees the flag and ends the running conversion.
             VideoItem.gCancelCommandFlag = true;
-            FFMpeg ffmpeg = currentFFMpeg;
-            if (ffmpeg != null)
-                ffmpeg.TerminateCommand();
         }
 
         private void makePage(bool bPreview)
@@ -350,10 +347,14 @@ namespace HTML5VideoPlayer
                         {
                             worker.ReportProgress(Math.Max(0, Math.Min(100, me.Value)), strStatus);
                         };
-                        currentFFMpeg = ffmpeg;
                         ffmpeg.Convert(Project.MakeFFMpegCommandParam(strConverted, vi, (Project.WebVideoType)i, bPreview));
+                        while (!ffmpeg.WaitForExit(300))
+                        {
+                            if (VideoItem.gCancelCommandFlag)
+                                ffmpeg.TerminateCommand();
+                        }
+                        // Waits for the last output lines too.
                         ffmpeg.WaitForExit();
-                        currentFFMpeg = null;
                         if (VideoItem.gCancelCommandFlag)
                         {
                             e.Cancel = true;

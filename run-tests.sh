@@ -6,4 +6,5 @@ cd "$(dirname "$0")"
 dotnet build examples/ClientScriptServer/ClientScriptServer.csproj -nologo -v q
 dotnet build tests/Tests.csproj -nologo -v q
 cd tests/bin/Debug/net48
-MONO_IOMAP=all mono xunit.console.exe Tests.dll -noappdomain -parallel none
+# BROWSER=true keeps xdg-open from starting a browser for each page the tests make.
+BROWSER=true MONO_IOMAP=all mono xunit.console.exe Tests.dll -noappdomain -parallel none

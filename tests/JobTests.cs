@@ -204,6 +204,32 @@ namespace Tests
         }
 
         [Fact]
+        public void CancelStopsTheConversionAndMakesNoPage()
+        {
+            Form1 form = showMainForm();
+            TestHelpers.Call(form, "addVideoFiles", (object)new[] { TestHelpers.Clip("cancel.avi", 60) });
+            Project.videoSizeWidth = 640;
+            Project.videoSizeHeight = 360;
+            Project.isPreviewMode = false;
+            string page = Project.outputFolder + "\\html5video.html";
+            File.Delete(page);
+            BackgroundWorker worker = TestHelpers.Get<BackgroundWorker>(form, "backgroundWorkerPage");
+            ProgressBar progress = TestHelpers.Get<ProgressBar>(form, "progressBar");
+
+            TestHelpers.Call(form, "buttonPublish_Click", null, EventArgs.Empty);
+            Assert.True(TestHelpers.Pump(60000, () => progress.Value > 0));
+            TestHelpers.Call(form, "buttonCancel_Click", null, EventArgs.Empty);
+            Assert.True(TestHelpers.Pump(10000, () => !worker.IsBusy));
+            TestHelpers.Pump(200);
+
+            Assert.Equal("Cancelled", TestHelpers.Get<Label>(form, "labelStatus").Text);
+            Assert.False(File.Exists(page));
+            VideoItem vi = (VideoItem)TestHelpers.Get<ListBox>(form, "videoListBox").Items[0];
+            Assert.Null(Project.strConvertedVideoLibValue(vi, Project.cstVideoTypeTheora));
+            form.Close();
+        }
+
+        [Fact]
         public void RegisterRefusesAMadeUpKeyCode()
         {
             Form1 form = showMainForm();

@@ -299,7 +299,6 @@ namespace HTML5VideoPlayer
             if (backgroundWorkerPage.IsBusy) return;
 
             Project.isPreviewMode = bPreview;
-            VideoItem.gCancelCommandFlag = false;
             buttonPreview.Enabled = buttonPublish.Enabled = false;
             buttonCancel.Enabled = true;
             progressBar.Value = 0;
@@ -390,6 +389,8 @@ namespace HTML5VideoPlayer
         {
             buttonPreview.Enabled = buttonPublish.Enabled = true;
             buttonCancel.Enabled = false;
+            // The next probe or conversion starts clear.
+            VideoItem.gCancelCommandFlag = false;
             if (e.Error != null)
             {
                 labelStatus.Text = "Failed";

@@ -76,6 +76,17 @@ namespace Tests
             Assert.True(TestHelpers.Pump(10000, () => vi.thumbnail != before));
             Assert.True(File.Exists(Project.strVideoScreenshotValue(vi)));
 
+            // F typed on a button goes through the form's key preview to full screen.
+            Button btnPlay = TestHelpers.Get<Button>(player, "btnPlay");
+            Message wmChar = Message.Create(btnPlay.Handle, 0x0102, (IntPtr)'f', IntPtr.Zero);
+            btnPlay.GetType().GetMethod("ProcessKeyMessage", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(btnPlay, new object[] { wmChar });
+            Assert.Equal(FormBorderStyle.None, player.FormBorderStyle);
+
+            // A file dropped on the window plays.
+            DataObject data = new DataObject(DataFormats.FileDrop, new[] { TestHelpers.Clip("dropped.avi", 12) });
+            TestHelpers.Call(player, "OnDragDrop", new DragEventArgs(data, 0, 0, 0, DragDropEffects.Move, DragDropEffects.Move));
+            Assert.True(TestHelpers.Pump(10000, () => play.totalTime == 12 && play.GetCurrentPosition() >= 1));
+
             player.Close();
             Assert.Equal(MediaStatus.Stopped, play.CurrentStatus);
         }

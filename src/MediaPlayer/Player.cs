@@ -463,16 +463,6 @@ namespace MediaPlayer
             ToggleFormFullScreen();
         }
 
-        /// <summary>
-        /// The base is not called, so the form's own key handlers do not preview key messages aimed
-        /// at child controls.
-        /// </summary>
-        protected override bool ProcessKeyPreview(ref System.Windows.Forms.Message m)
-        {
-            return false;
-
-        }
-
         private void btnPlayerProperties_Click(object sender, System.EventArgs e)
         {
             PlayerProperties playerProperties = new PlayerProperties();

@@ -27,10 +27,20 @@ namespace Tests
 
         static Form1 showMainForm()
         {
+            // The scratch folder becomes the output folder before the window reads it.
             string folder = TestHelpers.Folder;
             Form1 form = new Form1();
             form.Show();
             TestHelpers.Pump(500);
+            return form;
+        }
+
+        static Form1 showMainFormWithClip(string name, int seconds, int videoSizeWidth, int videoSizeHeight)
+        {
+            Form1 form = showMainForm();
+            TestHelpers.Call(form, "addVideoFiles", (object)new[] { TestHelpers.Clip(name, seconds) });
+            Project.videoSizeWidth = videoSizeWidth;
+            Project.videoSizeHeight = videoSizeHeight;
             return form;
         }
 
@@ -169,10 +179,7 @@ namespace Tests
         [Fact]
         public void PreviewMakesSixSecondVideosAndAServedPageThenReusesTheCache()
         {
-            Form1 form = showMainForm();
-            TestHelpers.Call(form, "addVideoFiles", (object)new[] { TestHelpers.Clip("preview clip.avi", 20) });
-            Project.videoSizeWidth = 240;
-            Project.videoSizeHeight = 160;
+            Form1 form = showMainFormWithClip("preview clip.avi", 20, 240, 160);
             runPage(form, "buttonPreview_Click");
 
             VideoItem vi = (VideoItem)TestHelpers.Get<ListBox>(form, "videoListBox").Items[0];
@@ -198,10 +205,7 @@ namespace Tests
         [Fact]
         public void PublishMakesThePageInTheOutputFolderUpToTheClipsEnd()
         {
-            Form1 form = showMainForm();
-            TestHelpers.Call(form, "addVideoFiles", (object)new[] { TestHelpers.Clip("publish.avi", 20) });
-            Project.videoSizeWidth = 240;
-            Project.videoSizeHeight = 160;
+            Form1 form = showMainFormWithClip("publish.avi", 20, 240, 160);
             runPage(form, "buttonPublish_Click");
 
             Assert.False(Project.isPreviewMode);
@@ -217,10 +221,7 @@ namespace Tests
         [Fact]
         public void CancelStopsTheConversionAndMakesNoPage()
         {
-            Form1 form = showMainForm();
-            TestHelpers.Call(form, "addVideoFiles", (object)new[] { TestHelpers.Clip("cancel.avi", 60) });
-            Project.videoSizeWidth = 640;
-            Project.videoSizeHeight = 360;
+            Form1 form = showMainFormWithClip("cancel.avi", 60, 640, 360);
             Project.isPreviewMode = false;
             string page = Project.outputFolder + "\\html5video.html";
             File.Delete(page);

@@ -81,7 +81,6 @@ namespace LibMPlayerCommon
             p.StartInfo.WorkingDirectory = Path.GetTempPath();
             p.EnableRaisingEvents = true;
             p.OutputDataReceived += mplayer_OutputDataReceived;
-            p.ErrorDataReceived += (s, e) => { };
             p.Exited += mplayer_Exited;
 
             _lengthKnown.Reset();

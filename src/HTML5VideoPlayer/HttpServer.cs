@@ -58,7 +58,6 @@ namespace HTML5VideoPlayer
     public class HttpServer
     {
         private TcpListener listener;
-        private Thread thread;
         public int Port;
         public string Folder;
 
@@ -74,7 +73,7 @@ namespace HTML5VideoPlayer
             // The port is taken again at once after a restart, past the last answers' TIME_WAIT.
             listener.Server.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
             listener.Start();
-            thread = new Thread(Listen);
+            Thread thread = new Thread(Listen);
             thread.IsBackground = true;
             thread.Start();
         }
@@ -207,7 +206,7 @@ namespace HTML5VideoPlayer
 
         private void OnResponse(ref HTTPRequestStruct rq, ref HTTPResponseStruct rp)
         {
-            string path = Path.Combine(Folder, rq.URL.TrimStart('/').Replace('\\', '/'));
+            string path = Path.Combine(Folder, rq.URL.TrimStart('/'));
             if (rq.URL.EndsWith("/"))
                 path = Path.Combine(path, Project.CST_HTML5_VIDEO_INDEX_HTML);
             if (!File.Exists(path))

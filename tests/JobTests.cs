@@ -81,10 +81,14 @@ namespace Tests
             Assert.Equal(MediaStatus.Playing, play.CurrentStatus);
             Assert.Equal(20, play.totalTime);
 
+            // After a rotate the stored screenshot is still the clip's own 640x360 frame.
+            TestHelpers.Call(player, "buttonClockwiseRotate_Click", null, EventArgs.Empty);
+            Assert.True(TestHelpers.Pump(10000, () => play.GetCurrentPosition() >= 1));
             Image before = vi.thumbnail;
             TestHelpers.Call(player, "buttonScreenshot_Click", null, EventArgs.Empty);
             Assert.True(TestHelpers.Pump(10000, () => vi.thumbnail != before));
-            Assert.True(File.Exists(Project.strVideoScreenshotValue(vi)));
+            using (Image shot = Image.FromStream(new MemoryStream(File.ReadAllBytes(Project.strVideoScreenshotValue(vi)))))
+                Assert.Equal(new Size(640, 360), shot.Size);
 
             // F typed on a button goes through the form's key preview to full screen.
             Button btnPlay = TestHelpers.Get<Button>(player, "btnPlay");

@@ -153,7 +153,12 @@ namespace HTML5VideoPlayer
                 switch (state)
                 {
                     case RState.METHOD:
-                        if (c == ' ') { rq.Method = token.ToString(); token.Length = 0; state = RState.URL; }
+                        if (c == ' ')
+                        {
+                            rq.Method = token.ToString();
+                            token.Length = 0;
+                            state = RState.URL;
+                        }
                         else if (c == '\n') return false;
                         else token.Append(c);
                         break;
@@ -170,22 +175,42 @@ namespace HTML5VideoPlayer
                         else token.Append(c);
                         break;
                     case RState.URLPARM:
-                        if (c == '=') { name = HttpUtility.UrlDecode(token.ToString()); token.Length = 0; state = RState.URLVALUE; }
+                        if (c == '=')
+                        {
+                            name = HttpUtility.UrlDecode(token.ToString());
+                            token.Length = 0;
+                            state = RState.URLVALUE;
+                        }
                         else if (c == ' ' || c == '\n') return false;
                         else token.Append(c);
                         break;
                     case RState.VERSION:
-                        if (c == '\n') { rq.Version = token.ToString(); token.Length = 0; state = RState.HEADERKEY; }
+                        if (c == '\n')
+                        {
+                            rq.Version = token.ToString();
+                            token.Length = 0;
+                            state = RState.HEADERKEY;
+                        }
                         else token.Append(c);
                         break;
                     case RState.HEADERKEY:
                         if (c == '\n' && token.Length == 0) state = RState.BODY;
-                        else if (c == ':') { name = token.ToString(); token.Length = 0; state = RState.HEADERVALUE; }
+                        else if (c == ':')
+                        {
+                            name = token.ToString();
+                            token.Length = 0;
+                            state = RState.HEADERVALUE;
+                        }
                         else if (c == '\n') return false;
                         else token.Append(c);
                         break;
                     case RState.HEADERVALUE:
-                        if (c == '\n') { rq.Headers[name] = token.ToString().Trim(); token.Length = 0; state = RState.HEADERKEY; }
+                        if (c == '\n')
+                        {
+                            rq.Headers[name] = token.ToString().Trim();
+                            token.Length = 0;
+                            state = RState.HEADERKEY;
+                        }
                         else token.Append(c);
                         break;
                 }
@@ -207,8 +232,6 @@ namespace HTML5VideoPlayer
         private void OnResponse(ref HTTPRequestStruct rq, ref HTTPResponseStruct rp)
         {
             string path = Path.Combine(Folder, rq.URL.TrimStart('/'));
-            if (rq.URL.EndsWith("/"))
-                path = Path.Combine(path, Project.CST_HTML5_VIDEO_INDEX_HTML);
             if (!File.Exists(path))
             {
                 rp.status = (int)RespState.NOT_FOUND;
@@ -226,9 +249,7 @@ namespace HTML5VideoPlayer
             {
                 case ".html": return "text/html";
                 case ".css": return "text/css";
-                case ".js": return "application/javascript";
                 case ".jpg": return "image/jpeg";
-                case ".png": return "image/png";
                 case ".mp4": return "video/mp4";
                 case ".webm": return "video/webm";
                 case ".ogv": return "video/ogg";

@@ -12,23 +12,15 @@ namespace HTML5VideoPlayer
     public class MyImageLib
     {
         /// <summary>
-        /// Scales the image to the size; with preserveAspectRatio it fits inside the size instead.
+        /// Scales the image to the size.
         /// </summary>
         public static Image ResizeImage(Image image, Size size, bool preserveAspectRatio)
         {
-            int newWidth = size.Width;
-            int newHeight = size.Height;
-            if (preserveAspectRatio)
-            {
-                float scale = Math.Min((float)size.Width / image.Width, (float)size.Height / image.Height);
-                newWidth = (int)(image.Width * scale);
-                newHeight = (int)(image.Height * scale);
-            }
-            Image newImage = new Bitmap(newWidth, newHeight);
+            Image newImage = new Bitmap(size.Width, size.Height);
             using (Graphics g = Graphics.FromImage(newImage))
             {
                 g.InterpolationMode = InterpolationMode.HighQualityBicubic;
-                g.DrawImage(image, 0, 0, newWidth, newHeight);
+                g.DrawImage(image, 0, 0, size.Width, size.Height);
             }
             return newImage;
         }

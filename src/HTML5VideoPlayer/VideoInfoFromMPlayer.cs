@@ -154,7 +154,7 @@ namespace HTML5VideoPlayer
             }
             else
             {
-                // 抽出したjpegは、上のイメージを抽出してしまう・・・
+                // The jpeg is this clip's own frame: the previous one was deleted before mplayer started.
                 string strScreenShotFile = Project.ProjectAppDataFolder() + @"\00000001.jpg";
                 // An existing user-chosen screenshot takes precedence over the extracted frame.
                 string savePath = Project.strVideoScreenshotValue(viInfo);

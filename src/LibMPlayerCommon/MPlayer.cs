@@ -23,8 +23,6 @@ namespace LibMPlayerCommon
         private Timer _positionTimer;
         private readonly ManualResetEvent _lengthKnown = new ManualResetEvent(false);
         private int _currentPosition = -1;
-        private int _width;
-        private int _height;
 
         public event MplayerEventHandler VideoExited;
         public event MplayerEventHandler CurrentPosition;
@@ -67,7 +65,6 @@ namespace LibMPlayerCommon
                 if (vi.bMirror) filters += ",mirror";
             }
             string args = String.Format(CultureInfo.InvariantCulture, "-slave -quiet -identify -wid {0} -vo {1} -vf {2} -ss {3}", _wid, _videoOutputs[(int)_backend], filters, start);
-            if (_width > 0 && _height > 0) args += String.Format(" -x {0} -y {1}", _width, _height);
             if (VideoItem.doesNeedForceDemuxerLavf(filePath)) args += " -demuxer lavf";
 
             Process p = new Process();
@@ -161,10 +158,12 @@ namespace LibMPlayerCommon
             SendCommand("pausing_keep_force screenshot 0");
         }
 
+        /// <summary>
+        /// Nothing is passed on: mplayer follows the size of the -wid window by itself, and -x/-y
+        /// would size the picture (and its screenshots) from the unrotated clip's aspect.
+        /// </summary>
         public void SetSize(int width, int height)
         {
-            _width = width;
-            _height = height;
         }
 
         private void SendCommand(string command)

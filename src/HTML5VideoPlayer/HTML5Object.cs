@@ -75,7 +75,7 @@ namespace HTML5VideoPlayer
                 if (dictTemplateItem.TryGetValue("theme_preview_thumbnail", out objPreviewThumbnailFile))
                 {
                     string strPreviewThumbnailFile = GetExecutePath() + "\\template\\theme_preview_thumbnail\\" + (string)objPreviewThumbnailFile;
-                    Image fullsizeImage = Image.FromStream(File.OpenRead(strPreviewThumbnailFile));
+                    Image fullsizeImage = Image.FromStream(new MemoryStream(File.ReadAllBytes(strPreviewThumbnailFile)));
                     Image imageThemePreivewThumb = MyImageLib.ResizeImage(fullsizeImage, new Size(CST_TEMPLATE_PREVIEW_THUMB_WIDTH, CST_TEMPLATE_PREVIEW_THUMB_HEIGHT), false);
 
                     if (imageThemePreivewThumb != null)

@@ -168,9 +168,10 @@ namespace HTML5VideoPlayer
                     try
                     {
                         // The image reads from its stream until Dispose, so the image is
-                        // disposed only after the crops are made. A managed stream maps the
-                        // backslash path under Mono, which Image.FromFile does not.
-                        Image imageSrc = Image.FromStream(File.OpenRead(strScreenShotFile));
+                        // disposed only after the crops are made. File.ReadAllBytes maps the
+                        // backslash path under Mono, which Image.FromFile does not, and holds
+                        // no file open.
+                        Image imageSrc = Image.FromStream(new MemoryStream(File.ReadAllBytes(strScreenShotFile)));
                         saveThumbImageForHTML5Video(imageSrc, viInfo);
   
                         // A fixed 160x120 list thumbnail, separate from the project's thumbnail
@@ -326,7 +327,7 @@ namespace HTML5VideoPlayer
                 {
                     try
                     {
-                        Image imageSrc = Image.FromStream(File.OpenRead(strScreenShotFile));
+                        Image imageSrc = Image.FromStream(new MemoryStream(File.ReadAllBytes(strScreenShotFile)));
                         saveThumbImageForHTML5Video(imageSrc, viInfo);
                         imageSrc.Dispose();
                     }

@@ -44,6 +44,26 @@ namespace Tests
             return form;
         }
 
+        /// <summary>
+        /// Dark pixels right of a row's thumbnail, where its text goes.
+        /// </summary>
+        static int textPixels(Action<Graphics, Rectangle> draw)
+        {
+            using (Bitmap bitmap = new Bitmap(400, 100))
+            {
+                using (Graphics g = Graphics.FromImage(bitmap))
+                {
+                    g.Clear(Color.White);
+                    draw(g, new Rectangle(0, 0, 400, 100));
+                }
+                int count = 0;
+                for (int x = 130; x < 400; x++)
+                    for (int y = 0; y < 100; y++)
+                        if (bitmap.GetPixel(x, y).GetBrightness() < 0.5) count++;
+                return count;
+            }
+        }
+
         [Fact]
         public void AddVideoProbesEachClipAndRefusesAFileWithoutPicture()
         {
@@ -52,7 +72,8 @@ namespace Tests
             File.WriteAllText(text, "not a video");
             Form1 form = showMainForm();
 
-            int dialogs = TestHelpers.DismissDialogs(() => TestHelpers.Call(form, "addVideoFiles", (object)new[] { clip, text }));
+            // The short clip has no frame at 10 s and gets none from the clip before it.
+            int dialogs = TestHelpers.DismissDialogs(() => TestHelpers.Call(form, "addVideoFiles", (object)new[] { clip, TestHelpers.Clip("short.avi", 5), text }));
 
             ListBox list = TestHelpers.Get<ListBox>(form, "videoListBox");
             Assert.Equal(1, dialogs);
@@ -63,7 +84,26 @@ namespace Tests
             Assert.Equal(0, vi.startPosition);
             Assert.Equal(vi.mediaDuration, vi.selectDuration);
             Assert.Equal(new Size(160, 120), vi.thumbnail.Size);
+
+            // The row shows the details beside the thumbnail; the name alone is less.
+            int details = textPixels((g, bounds) => TestHelpers.Call(form, "videoListBox_DrawItem", null, new DrawItemEventArgs(g, form.Font, bounds, 0, DrawItemState.None)));
+            int name = textPixels((g, bounds) => vi.DrawItem(g, bounds, form.Font, true));
+            Assert.InRange(name, 1, details / 3);
             form.Close();
+
+            // A player that cannot be started leaves the working directory as it was.
+            string mplayer = VideoItem.MPlayerAppPath();
+            string directory = Directory.GetCurrentDirectory();
+            File.Move(mplayer, mplayer + ".away");
+            try
+            {
+                Assert.ThrowsAny<Exception>(() => probe(clip));
+                Assert.Equal(directory, Directory.GetCurrentDirectory());
+            }
+            finally
+            {
+                File.Move(mplayer + ".away", mplayer);
+            }
         }
 
         [Fact]
@@ -101,6 +141,12 @@ namespace Tests
             TestHelpers.Call(player, "OnDragDrop", new DragEventArgs(data, 0, 0, 0, DragDropEffects.Move, DragDropEffects.Move));
             Assert.True(TestHelpers.Pump(10000, () => play.totalTime == 12 && play.GetCurrentPosition() >= 1));
 
+            // At the clip's end the play button is reset from the form's own thread.
+            Control.CheckForIllegalCrossThreadCalls = true;
+            Assert.True(TestHelpers.Pump(15000, () => play.CurrentStatus == MediaStatus.Stopped));
+            TestHelpers.Pump(500);
+            Control.CheckForIllegalCrossThreadCalls = false;
+
             player.Close();
             Assert.Equal(MediaStatus.Stopped, play.CurrentStatus);
         }
@@ -135,6 +181,16 @@ namespace Tests
             start.Text = "00:00:30";
             Assert.Equal(0, vi.startPosition);
             Assert.Equal("00:00:00", start.Text);
+
+            // The start button moves the whole selection to the playing position.
+            stop.Text = "00:00:05";
+            MPlayer play = TestHelpers.Get<MPlayer>(player, "_play");
+            typeof(MPlayer).GetField("_currentPosition", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(play, 10);
+            TestHelpers.Call(player, "buttonStartTime_Click", null, EventArgs.Empty);
+            MB.Controls.ColorSlider slider = TestHelpers.Get<MB.Controls.ColorSlider>(player, "colorSliderPlayProgress");
+            Assert.Equal(10, vi.startPosition);
+            Assert.Equal(50, slider.SelectionStart);
+            Assert.Equal(75, slider.SelectionStop);
             player.Close();
         }
 

@@ -1,8 +1,10 @@
 using System;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
 using System.Text;
+using System.Threading;
 using System.Windows.Forms;
 using System.Xml.Serialization;
 using HTML5VideoPlayer;
@@ -68,6 +70,23 @@ namespace Tests
             Assert.Equal(2, back.Count);
             Assert.Equal("value 1", back["key one"]);
             Assert.Equal("c:\\videos\\clip.mp4", back["two"]);
+
+            // As a member, and when empty, it reads up to its own end tag and no further.
+            XmlSerializer holderXml = new XmlSerializer(typeof(DictionaryHolder));
+            foreach (SerializableStringDictionary member in new[] { dict, new SerializableStringDictionary() })
+            {
+                writer = new StringWriter();
+                holderXml.Serialize(writer, new DictionaryHolder { Dictionary = member, After = "next" });
+                DictionaryHolder holder = (DictionaryHolder)holderXml.Deserialize(new StringReader(writer.ToString()));
+                Assert.Equal(member.Count, holder.Dictionary.Count);
+                Assert.Equal("next", holder.After);
+            }
+        }
+
+        public class DictionaryHolder
+        {
+            public SerializableStringDictionary Dictionary;
+            public string After;
         }
 
         static VideoItem item(string name)
@@ -227,6 +246,34 @@ namespace Tests
             Assert.Equal(-1, percentFor(vi, "Press [q] to stop"));
             vi.mediaDuration = 0;
             Assert.Equal(-1, percentFor(vi, line));
+
+            // The end of the conversion is reported.
+            FFMpeg ffmpeg = new FFMpeg("ffmpeg", vi);
+            ManualResetEvent complete = new ManualResetEvent(false);
+            ffmpeg.ConversionComplete += (s, e) => complete.Set();
+            ffmpeg.Convert("-version");
+            Assert.True(complete.WaitOne(10000));
+        }
+
+        [Fact]
+        public void NumbersKeepTheirDotOnACommaCulture()
+        {
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Assert.Equal(3723.5, TimeConversion.ConvertTimeHHMMSS("1:02:03.5"));
+                VideoItem vi = item("culture.avi");
+                typeof(VideoInfoFromMPlayer).GetMethod("getGeneralInfoFromOutputLine", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { "ID_LENGTH=20.50", vi });
+                Assert.Equal(20.5, vi.mediaDuration);
+                Assert.Contains("-ss 0 -t 20.5 ", command(vi, Project.WebVideoType.WEBM, false));
+                Project.isPreviewMode = true;
+                Assert.Equal(58, percentFor(vi, "size=    1024kB time=00:00:03.50 bitrate= 128.0kbits/s"));
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
 
         [Fact]

@@ -114,7 +114,7 @@ namespace HTML5VideoPlayer
             if (e.Index < 0) return;
             e.DrawBackground();
             VideoItem vi = videoListBox.Items[e.Index] as VideoItem;
-            vi.DrawItem(e.Graphics, e.Bounds, e.Font, true);
+            vi.DrawItem(e.Graphics, e.Bounds, e.Font, false);
             e.DrawFocusRectangle();
         }
 

@@ -115,6 +115,8 @@ namespace HTML5VideoPlayer
 
         private void WorkerLoadThemePreviewThumbnailCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
+            if (e.Error != null)
+                MessageBox.Show(e.Error.Message, Project.CST_PROGRAM_NAME, MessageBoxButtons.OK, MessageBoxIcon.Error);
             if (m_lbThemeList != null)
             {
                 m_lbThemeList.Items.Clear();
@@ -249,7 +251,8 @@ namespace HTML5VideoPlayer
                     string srcDir = templateBaseFolder + srcFoldersToCopy;
                     string strDstFoldersToCopy = _outputFolder + srcFoldersToCopy;
 
-                    CopyDirectory(srcDir, strDstFoldersToCopy, true);
+                    if (!CopyDirectory(srcDir, strDstFoldersToCopy, true))
+                        return false;
                 }
             }
             else

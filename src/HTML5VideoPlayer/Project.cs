@@ -6,6 +6,7 @@ using System;
 using System.IO;
 using System.Text;
 using System.Diagnostics;
+using System.Globalization;
 using System.Drawing;
 using System.Xml;
 using System.Xml.Serialization;
@@ -1054,7 +1055,7 @@ namespace HTML5VideoPlayer
              // tier below matches.
              if (Project.videoBitrate > 0)  
              {
-		              strBufSize = String.Format("{0}k", Project.videoBitrate);
+		              strBufSize = String.Format(CultureInfo.InvariantCulture, "{0}k", Project.videoBitrate);
 		              param.Append(String.Format("-b:v {0}",strBufSize));
                   param.Append(" ");
              }
@@ -1094,7 +1095,7 @@ namespace HTML5VideoPlayer
              // -r 
              if (Project.videoFramerate > 0)
              {
-		                param.Append(String.Format("-r {0}", Project.videoFramerate));
+		                param.Append(String.Format(CultureInfo.InvariantCulture, "-r {0}", Project.videoFramerate));
                     param.Append(" ");
              }
 
@@ -1103,7 +1104,7 @@ namespace HTML5VideoPlayer
              param.Append(" ");
 
             // -ss 100.0 -t 100.0
-            param.AppendFormat("-ss {0}", viItem.startPosition);
+            param.AppendFormat(CultureInfo.InvariantCulture, "-ss {0}", viItem.startPosition);
             param.Append(" ");
 
             // The clip is clamped so -t never runs past the end of the source: with mediaDuration
@@ -1129,7 +1130,7 @@ namespace HTML5VideoPlayer
                 duration = setLeng;
             }
 
-            param.AppendFormat("-t {0}", duration);
+            param.AppendFormat(CultureInfo.InvariantCulture, "-t {0}", duration);
             param.Append(" ");
             
             // rotation

@@ -14,9 +14,12 @@ namespace HTML5VideoPlayer
 
         public void ReadXml(XmlReader reader)
         {
-            // Stops only at an end tag named after the runtime type. Elements without a name
-            // attribute are skipped, and a missing value attribute stores null.
-            while (reader.Read() && (reader.NodeType != XmlNodeType.EndElement || reader.LocalName != GetType().Name))
+            // Stops at the end tag of the element it starts on, whatever its name; an empty
+            // element has none. Elements without a name attribute are skipped, and a missing
+            // value attribute stores null.
+            bool isEmptyElement = reader.IsEmptyElement;
+            int depth = reader.Depth;
+            while (!isEmptyElement && reader.Read() && (reader.NodeType != XmlNodeType.EndElement || reader.Depth != depth))
             {
                 string key = reader["name"];
                 if (key != null)
@@ -27,6 +30,8 @@ namespace HTML5VideoPlayer
                     this[key] = value;
                 }
             }
+            // Moves past the end tag, so the reader stands on what follows the element.
+            reader.Read();
         }
 
         public void WriteXml(XmlWriter writer)

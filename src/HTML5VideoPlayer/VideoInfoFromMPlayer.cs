@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.Threading;
 using System.IO;
+using System.Globalization;
 using System.Text.RegularExpressions;
 using System.Timers;
 using System.Drawing;
@@ -104,7 +105,16 @@ namespace HTML5VideoPlayer
 
             proc.StartInfo.Arguments = strCmd;
             File.Delete(Project.ProjectAppDataFolder() + @"\00000001.jpg");
-            proc.Start();
+            try
+            {
+                proc.Start();
+            }
+            catch (Exception)
+            {
+                // A player that cannot be started leaves the working directory as it was.
+                Directory.SetCurrentDirectory(strCurDir);
+                throw;
+            }
             proc.BeginOutputReadLine();
             proc.BeginErrorReadLine();
 
@@ -150,7 +160,12 @@ namespace HTML5VideoPlayer
             {
                 // Zero size marks the item as having no usable video details after a cancel.
                 viInfo.videoWidth = viInfo.videoHeight = 0;
-                proc.Kill();
+                try
+                {
+                    proc.Kill();
+                }
+                // mplayer may have ended on the quit command already.
+                catch (InvalidOperationException) { }
             }
             else
             {
@@ -216,7 +231,7 @@ namespace HTML5VideoPlayer
                         {
                             // LENGTH is treated as seconds, the same unit the converter progress
                             // is compared against.
-                            viInfo.mediaDuration = Convert.ToDouble(strIDValue);
+                            viInfo.mediaDuration = Convert.ToDouble(strIDValue, CultureInfo.InvariantCulture);
                         } else if (strIDName.Equals("SEEKABLE")) {
                             // Only "1" counts as seekable. Any other value clears the flag.
                             if (strIDValue.Equals("1")) {
@@ -233,19 +248,19 @@ namespace HTML5VideoPlayer
                         } else if (strIDName.Equals("VIDEO_CODEC")) {
                             viInfo.videoCodec = strIDValue;
                         } else if (strIDName.Equals("VIDEO_BITRATE")) {
-                            viInfo.videoBitrate = Convert.ToDouble(strIDValue);
+                            viInfo.videoBitrate = Convert.ToDouble(strIDValue, CultureInfo.InvariantCulture);
                         } else if (strIDName.Equals("VIDEO_FPS")) {
-                            viInfo.videoFPS = Convert.ToDouble(strIDValue);
+                            viInfo.videoFPS = Convert.ToDouble(strIDValue, CultureInfo.InvariantCulture);
                         } else if (strIDName.Equals("VIDEO_ASPECT")) {
-                            viInfo.videoAspect = Convert.ToDouble(strIDValue);
+                            viInfo.videoAspect = Convert.ToDouble(strIDValue, CultureInfo.InvariantCulture);
                         } else if (strIDName.Equals("AUDIO_FORMAT")) {
                             viInfo.audioFormat = strIDValue;
                         } else if (strIDName.Equals("AUDIO_CODEC")) {
                             viInfo.audioCodec = strIDValue;
                         } else if (strIDName.Equals("AUDIO_BITRATE")) {
-                            viInfo.audioBitrate = Convert.ToDouble(strIDValue);
+                            viInfo.audioBitrate = Convert.ToDouble(strIDValue, CultureInfo.InvariantCulture);
                         } else if (strIDName.Equals("AUDIO_RATE")) {
-                            viInfo.audioSamplerate = Convert.ToDouble(strIDValue);
+                            viInfo.audioSamplerate = Convert.ToDouble(strIDValue, CultureInfo.InvariantCulture);
                         } else if (strIDName.Equals("AUDIO_NCH")) {
                             viInfo.audioChannels = Convert.ToUInt32(strIDValue);
                         }
@@ -268,6 +283,8 @@ namespace HTML5VideoPlayer
             proc.StartInfo.CreateNoWindow = true;
             proc.StartInfo.RedirectStandardOutput = true;
             proc.StartInfo.RedirectStandardError = true;
+            // Standard error is drained too, or a full pipe would stop mplayer.
+            proc.ErrorDataReceived += new DataReceivedEventHandler(VideoInfoErrorDataHandler);
             proc.StartInfo.FileName = VideoItem.MPlayerAppPath();
 
             String strCmd = "";
@@ -292,13 +309,29 @@ namespace HTML5VideoPlayer
 
             proc.StartInfo.Arguments = strCmd;
             File.Delete(Project.ProjectAppDataFolder() + @"\00000001.jpg");
-            proc.Start();
+            try
+            {
+                proc.Start();
+            }
+            catch (Exception)
+            {
+                // A player that cannot be started leaves the working directory as it was.
+                Directory.SetCurrentDirectory(strCurDir);
+                throw;
+            }
+            proc.BeginErrorReadLine();
             string strLine = "";
 
             while (true)
             {
                 if (VideoItem.gCancelCommandFlag)
                 {
+                    // mplayer is ended too, so it does not run on after a cancel.
+                    try
+                    {
+                        proc.Kill();
+                    }
+                    catch (InvalidOperationException) { }
                     break;
                 }
 

@@ -188,6 +188,10 @@ namespace HTML5VideoPlayer
 				sfName.LineAlignment = StringAlignment.Center;
 				if (showNameOnly)
 				{
+					gr.DrawString(Path.GetFileNameWithoutExtension(this.pathName), font, Brushes.Black, rcName, sfName);
+				}
+				else
+				{
 					gr.DrawString(this.ToString(), font, Brushes.Black, rcName, sfName);
 				}
 

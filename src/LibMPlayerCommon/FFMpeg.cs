@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Text.RegularExpressions;
 
@@ -79,6 +80,9 @@ namespace LibMPlayerCommon
             FFMpegInstance.BeginErrorReadLine();
             FFMpegInstance.BeginOutputReadLine();
             FFMpegInstance.Exited += new EventHandler(FFMpegInstance_Exited);
+            // Exited is raised only with this set; set after the handler, it still reports a
+            // process that has already ended.
+            FFMpegInstance.EnableRaisingEvents = true;
         }
 
         /// <summary>
@@ -146,9 +150,9 @@ namespace LibMPlayerCommon
                         MatchCollection mc = r.Matches(outString);
                         // When several reports share one line, only the last one counts.
                         Match m = mc[mc.Count - 1];
-                        double hours = System.Convert.ToDouble(m.Groups[FFMPEG_PROGRESS_REGEX_GROUP_HOUR].Value);
-                        double mins = System.Convert.ToDouble(m.Groups[FFMPEG_PROGRESS_REGEX_GROUP_MIN].Value);
-                        double sec = System.Convert.ToDouble(m.Groups[FFMPEG_PROGRESS_REGEX_GROUP_SEC].Value);
+                        double hours = System.Convert.ToDouble(m.Groups[FFMPEG_PROGRESS_REGEX_GROUP_HOUR].Value, CultureInfo.InvariantCulture);
+                        double mins = System.Convert.ToDouble(m.Groups[FFMPEG_PROGRESS_REGEX_GROUP_MIN].Value, CultureInfo.InvariantCulture);
+                        double sec = System.Convert.ToDouble(m.Groups[FFMPEG_PROGRESS_REGEX_GROUP_SEC].Value, CultureInfo.InvariantCulture);
                         string size = m.Groups[FFMPEG_PROGRESS_REGEX_GROUP_SIZE].Value;
                         size = size + " kB";
                         // For example, time=00:01:05.50 gives 0*3600 + 1*60 + 5.5 = 65.5 seconds.

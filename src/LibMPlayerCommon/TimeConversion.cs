@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 namespace LibMPlayerCommon
 {
@@ -56,7 +57,7 @@ namespace LibMPlayerCommon
 				{
 					if (!string.IsNullOrEmpty(subs[nLength - 1]))
 					{
-						dSeconds += Convert.ToDouble(subs[nLength - 1]);
+						dSeconds += Convert.ToDouble(subs[nLength - 1], CultureInfo.InvariantCulture);
 						--nLength;
 					}
 				}

@@ -186,12 +186,16 @@ namespace MediaPlayer
         }
 
         /// <summary>
-        /// IsDisposed is checked before Invoke, and an exception from a form being torn down is
-        /// logged rather than rethrown.
+        /// IsDisposed is checked before the Invoke that closes the form, and an exception from a
+        /// form being torn down is logged rather than rethrown.
         /// </summary>
         private void play_VideoExited(object sender, MplayerEvent e)
         {
-            btnPlay.Image = HTML5VideoPlayer.Properties.Resources.playback_play_icon_24;
+            // Raised on the engine's thread, so the button is changed on the form's own.
+            this.Invoke((System.Windows.Forms.MethodInvoker)delegate
+            {
+                btnPlay.Image = HTML5VideoPlayer.Properties.Resources.playback_play_icon_24;
+            });
             _play.Stop();
             ResetTime();
             if (_playOnceAndClose)
@@ -797,6 +801,7 @@ namespace MediaPlayer
 
                 Project.projectDirty = true;
                 colorSliderPlayProgress.SelectionStart = (int)(100 * playingVideoItem.startPosition / playingVideoItem.mediaDuration);
+                colorSliderPlayProgress.SelectionStop = (int)(100 * (playingVideoItem.startPosition + playingVideoItem.selectDuration) / playingVideoItem.mediaDuration);
                 updateVideoItemStartStopTime();
             }
         }
@@ -845,7 +850,15 @@ namespace MediaPlayer
             {
                 Image imgTemp = Image.FromFile(strFullFilePath);
                 string strScreenshotFullPath = Project.strScreenshotFullPathNoExtForVideoCache(playingVideoItem) + ".jpg";
-                MyImageLib.SaveJpeg(strScreenshotFullPath, imgTemp, 90);
+                try
+                {
+                    MyImageLib.SaveJpeg(strScreenshotFullPath, imgTemp, 90);
+                }
+                catch (System.Exception)
+                {
+                    imgTemp.Dispose();
+                    throw;
+                }
                 if (File.Exists(strScreenshotFullPath))
                 {
                     Project.setStrVideoScreenshotValue(playingVideoItem, strScreenshotFullPath);
@@ -853,6 +866,10 @@ namespace MediaPlayer
                     // takes ownership and disposes it. Until then, Image.FromFile keeps the source
                     // file locked.
                     worker.ReportProgress(100, imgTemp);
+                }
+                else
+                {
+                    imgTemp.Dispose();
                 }
             }
         }
@@ -874,6 +891,10 @@ namespace MediaPlayer
         private void RunScreenshotCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             BackgroundWorker worker = sender as BackgroundWorker;
+            if (e.Error != null)
+            {
+                MessageBox.Show(e.Error.Message, "Screenshot", MessageBoxButtons.OK, MessageBoxIcon.Error);
+            }
             worker.Dispose();
         }
 

@@ -307,8 +307,7 @@ namespace HTML5VideoPlayer
                             allLines[j] = allLines[j].Replace("HTML5_PLAYER_SKIN", strPlayerSkin);
                         }
 
-                        String strTemp = "thumbnail/" + html5_video_id + ".jpg";
-                        allLines[j] = allLines[j].Replace("HTML5_VIDEO_THUMBNAIL", strTemp);
+                        allLines[j] = allLines[j].Replace("HTML5_VIDEO_THUMBNAIL", Project.CST_THUMBNAIL_FOLDER_NAME + "/" + html5_video_id + ".jpg");
 
                         strBuilder.Append(allLines[j]);
                         strBuilder.Append("\r\n");
@@ -339,7 +338,7 @@ namespace HTML5VideoPlayer
                     allLines[i] = allLines[i].Replace("HTML5_VIDEOPLAYER_FOOTER", footerWatermark);
                 }
 
-                string pathHTMLFileOut = _outputFolder + "html5video.html";
+                string pathHTMLFileOut = _outputFolder + Project.CST_HTML5_VIDEO_INDEX_HTML;
                 File.WriteAllLines(pathHTMLFileOut, allLines);
                 outputHTMLFile = pathHTMLFileOut;
             }

@@ -388,15 +388,15 @@ namespace HTML5VideoPlayer
             {
                 thumbnailFolder = string.Format(@"{0}\{1}", Project.previewFolder, Project.strPureThumbnailFolderName);
                 posterFolder = string.Format(@"{0}\{1}", Project.previewFolder, Project.strPurePosterFolderName);
-                thumbnailDicKey = "html5_thumbnail_preview_jpg";
-                posterDicKey = "html5_poster_preview_jpg";
+                thumbnailDicKey = Project.cstHTML5_THUMBNAIL_PREVIEW_JPG_KEY;
+                posterDicKey = Project.cstHTML5_POSTER_PREVIEW_JPG_KEY;
             }
             else
             {
                 thumbnailFolder = string.Format(@"{0}\{1}", Project.outputFolder, Project.strPureThumbnailFolderName);
                 posterFolder = string.Format(@"{0}\{1}", Project.outputFolder, Project.strPurePosterFolderName);
-                thumbnailDicKey = "html5_thumbnail_output_jpg";
-                posterDicKey = "html5_poster_output_jpg";
+                thumbnailDicKey = Project.cstHTML5_THUMBNAIL_OUTPUT_JPG_KEY;
+                posterDicKey = Project.cstHTML5_POSTER_OUTPUT_JPG_KEY;
             }
 
             //フォルダがない場合は作成

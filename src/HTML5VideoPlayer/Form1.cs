@@ -124,7 +124,7 @@ namespace HTML5VideoPlayer
             e.DrawBackground();
             Dictionary<string, object> dictTemplateItem = listBoxTheme.Items[e.Index] as Dictionary<string, object>;
             object objThumb;
-            if (dictTemplateItem != null && dictTemplateItem.TryGetValue("imageThemePreivewThumb", out objThumb))
+            if (dictTemplateItem != null && dictTemplateItem.TryGetValue("imageThemePreviewThumb", out objThumb))
             {
                 Image imageThumb = (Image)objThumb;
                 e.Graphics.DrawImage(imageThumb, e.Bounds.Left + 4, e.Bounds.Top + 3, imageThumb.Width, imageThumb.Height);

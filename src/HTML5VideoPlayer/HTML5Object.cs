@@ -76,13 +76,13 @@ namespace HTML5VideoPlayer
                 {
                     string strPreviewThumbnailFile = GetExecutePath() + "\\template\\theme_preview_thumbnail\\" + (string)objPreviewThumbnailFile;
                     Image fullsizeImage = Image.FromStream(new MemoryStream(File.ReadAllBytes(strPreviewThumbnailFile)));
-                    Image imageThemePreivewThumb = MyImageLib.ResizeImage(fullsizeImage, new Size(CST_TEMPLATE_PREVIEW_THUMB_WIDTH, CST_TEMPLATE_PREVIEW_THUMB_HEIGHT), false);
+                    Image imageThemePreviewThumb = MyImageLib.ResizeImage(fullsizeImage, new Size(CST_TEMPLATE_PREVIEW_THUMB_WIDTH, CST_TEMPLATE_PREVIEW_THUMB_HEIGHT), false);
 
-                    if (imageThemePreivewThumb != null)
+                    if (imageThemePreviewThumb != null)
                     {
                         Dictionary<string, object> dictLoadProgress = new Dictionary<string, object>();
                         dictLoadProgress.Add("dictTemplateItem", dictTemplateItem);
-                        dictLoadProgress.Add("imageThumbnail", imageThemePreivewThumb);
+                        dictLoadProgress.Add("imageThumbnail", imageThemePreviewThumb);
                         worker.ReportProgress(100, dictLoadProgress);
                     }
                     fullsizeImage.Dispose();
@@ -109,7 +109,7 @@ namespace HTML5VideoPlayer
 
             if (dictTemplateItem != null && imageThumbnail != null)
             {
-                dictTemplateItem.Add("imageThemePreivewThumb", imageThumbnail);
+                dictTemplateItem.Add("imageThemePreviewThumb", imageThumbnail);
             }
         }
 

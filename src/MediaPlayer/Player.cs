@@ -133,7 +133,7 @@ namespace MediaPlayer
         /// The engine draws into panelVideo's window handle. The rendering backend is chosen by
         /// platform, with Direct3D for anything other than Unix or MacOSX.
         /// </summary>
-        private void MainForm_Load(object sender, System.EventArgs e)
+        private void Player_Load(object sender, System.EventArgs e)
         {
             // Initialise the back-end using the correct paths
             BackendPrograms backend = new BackendPrograms(VideoItem.MPlayerAppPath(), VideoItem.MEncoderAppPath());
@@ -399,11 +399,11 @@ namespace MediaPlayer
             SetTime(-60);
         }
 
-        private void trackBar1_ValueChanged(object sender, System.EventArgs e)
+        private void colorSliderPlayProgress_ValueChanged(object sender, System.EventArgs e)
         {
         }
 
-        private void trackBar1_MouseDown(object sender, MouseEventArgs e)
+        private void colorSliderPlayProgress_MouseDown(object sender, MouseEventArgs e)
         {
             _trackBarMousePushedDown = true;
 
@@ -413,7 +413,7 @@ namespace MediaPlayer
         /// Maps the slider's 0 to 100 range onto the file length and seeks relative to the current
         /// time. Example: a value of 50 on a 200 s file is 100 s; at 30 s that seeks +70.
         /// </summary>
-        private void trackBar1_MouseUp(object sender, MouseEventArgs e)
+        private void colorSliderPlayProgress_MouseUp(object sender, MouseEventArgs e)
         {
             int total = _play.CurrentPlayingFileLength();
             if (total == 0)
@@ -435,7 +435,7 @@ namespace MediaPlayer
 
         }
 
-        private void MainForm_KeyPress(object sender, KeyPressEventArgs e)
+        private void Player_KeyPress(object sender, KeyPressEventArgs e)
         {
             // 'F' matches in either case; 'z' matches only in lower case.
             if (((e.KeyChar.ToString().ToLower() == Keys.F.ToString().ToLower()) || (e.KeyChar == 'z'))) ToggleFormFullScreen();
@@ -491,7 +491,7 @@ namespace MediaPlayer
         /// Only the first dropped file is used. The current playback is stopped before the path is
         /// replaced.
         /// </summary>
-        private void MainForm_DragDrop(object sender, DragEventArgs e)
+        private void Player_DragDrop(object sender, DragEventArgs e)
         {
             string[] data = (string[])e.Data.GetData(DataFormats.FileDrop, false);
 
@@ -503,12 +503,12 @@ namespace MediaPlayer
             }
         }
 
-        private void MainForm_DragEnter(object sender, DragEventArgs e)
+        private void Player_DragEnter(object sender, DragEventArgs e)
         {
             e.Effect = DragDropEffects.Move;
         }
 
-        private void MainForm_DragOver(object sender, DragEventArgs e)
+        private void Player_DragOver(object sender, DragEventArgs e)
         {
             e.Effect = DragDropEffects.Move;
         }
@@ -766,7 +766,7 @@ namespace MediaPlayer
             this.panelVideoFrame_Resize(new object(), new EventArgs());
         }
 
-        private void buttonHClip_Click(object sender, EventArgs e)
+        private void buttonHMirror_Click(object sender, EventArgs e)
         {
             Project.projectDirty = true;
             playingVideoItem.bMirror = !playingVideoItem.bMirror;
@@ -1154,7 +1154,7 @@ namespace MediaPlayer
             this.buttonHMirror.Size = new System.Drawing.Size(31, 26);
             this.buttonHMirror.TabIndex = 20;
             this.buttonHMirror.UseVisualStyleBackColor = false;
-            this.buttonHMirror.Click += new System.EventHandler(this.buttonHClip_Click);
+            this.buttonHMirror.Click += new System.EventHandler(this.buttonHMirror_Click);
             this.buttonHMirror.MouseLeave += new System.EventHandler(this.button_MouseLeave);
             this.buttonHMirror.MouseHover += new System.EventHandler(this.button_MouseHover);
             // 
@@ -1369,9 +1369,9 @@ namespace MediaPlayer
             this.colorSliderPlayProgress.ThumbPenColor = System.Drawing.Color.Gray;
             this.colorSliderPlayProgress.ThumbRoundRectSize = new System.Drawing.Size(4, 4);
             this.colorSliderPlayProgress.ThumbSize = 8;
-            this.colorSliderPlayProgress.ValueChanged += new System.EventHandler(this.trackBar1_ValueChanged);
-            this.colorSliderPlayProgress.MouseDown += new System.Windows.Forms.MouseEventHandler(this.trackBar1_MouseDown);
-            this.colorSliderPlayProgress.MouseUp += new System.Windows.Forms.MouseEventHandler(this.trackBar1_MouseUp);
+            this.colorSliderPlayProgress.ValueChanged += new System.EventHandler(this.colorSliderPlayProgress_ValueChanged);
+            this.colorSliderPlayProgress.MouseDown += new System.Windows.Forms.MouseEventHandler(this.colorSliderPlayProgress_MouseDown);
+            this.colorSliderPlayProgress.MouseUp += new System.Windows.Forms.MouseEventHandler(this.colorSliderPlayProgress_MouseUp);
             // 
             // Player
             // 
@@ -1390,13 +1390,13 @@ namespace MediaPlayer
             this.Name = "Player";
             this.ShowInTaskbar = false;
             this.Text = "Preview & Edit";
-            this.DragDrop += new System.Windows.Forms.DragEventHandler(this.MainForm_DragDrop);
-            this.DragEnter += new System.Windows.Forms.DragEventHandler(this.MainForm_DragEnter);
-            this.DragOver += new System.Windows.Forms.DragEventHandler(this.MainForm_DragOver);
+            this.DragDrop += new System.Windows.Forms.DragEventHandler(this.Player_DragDrop);
+            this.DragEnter += new System.Windows.Forms.DragEventHandler(this.Player_DragEnter);
+            this.DragOver += new System.Windows.Forms.DragEventHandler(this.Player_DragOver);
             this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.Player_FormClosed);
-            this.Load += new System.EventHandler(this.MainForm_Load);
+            this.Load += new System.EventHandler(this.Player_Load);
             this.SizeChanged += new System.EventHandler(this.Player_SizeChanged);
-            this.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.MainForm_KeyPress);
+            this.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.Player_KeyPress);
             this.panel1.ResumeLayout(false);
             this.panel1.PerformLayout();
             this.ResumeLayout(false);

@@ -107,8 +107,7 @@ namespace HTML5VideoPlayer
 			string strpureWebFileName = pureFileName;
 			for (int i = 0; i < specialChars.Length; i++)
 			{
-				String s = specialChars[i].ToString();
-                strpureWebFileName = strpureWebFileName.Replace(s, "");
+                strpureWebFileName = strpureWebFileName.Replace(specialChars[i].ToString(), "");
 			}
 			strpureWebFileName = strpureWebFileName.ToLower();
 			StringBuilder strBuder = new System.Text.StringBuilder();

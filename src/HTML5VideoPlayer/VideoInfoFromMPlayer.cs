@@ -42,8 +42,7 @@ namespace HTML5VideoPlayer
         {
             if (!String.IsNullOrEmpty(outLine.Data))
             {
-                string strOutputData = outLine.Data.ToString();
-                getGeneralInfoFromOutputLine(strOutputData, viInfoCurrent);
+                getGeneralInfoFromOutputLine(outLine.Data, viInfoCurrent);
             }
         }
         private static void VideoInfoErrorDataHandler(object sendingProcess, DataReceivedEventArgs errLine)

@@ -139,7 +139,7 @@ namespace LibMPlayerCommon
         {
             if (e.Data != null)
             {
-                string outString = e.Data.ToString();
+                string outString = e.Data;
                 try
                 {
                     // Any parse failure on a line is swallowed, so one malformed line does not
